@@ -61,7 +61,7 @@ public class AdManager : MonoBehaviour
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
-        // Only set here, and nothing in this class clears it.
+        // GameManager clears it when it revives the player.
         Givehim = true;
     }
 
@@ -152,7 +152,7 @@ public class AdManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unity Ads fallback. Its result is only logged, and Givehim is not set on this path.
+    /// Unity Ads fallback. A finished ad sets Givehim, as the AdMob reward does.
     /// </summary>
     public bool ShowRewardedAd()
     {
@@ -172,6 +172,7 @@ public class AdManager : MonoBehaviour
         {
             case ShowResult.Finished:
                 Debug.Log("The ad was successfully shown UNITY.");
+                Givehim = true;
                 break;
             case ShowResult.Skipped:
                 Debug.Log("The ad was skipped before reaching the end.");

@@ -88,7 +88,11 @@ public class GameManager : Singleton<GameManager>
 
     private void Update()
     {
-       
+        if (AdManager.Instance.Givehim)
+        {
+            AdManager.Instance.Givehim = false;
+            ADFreeRevive();
+        }
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {

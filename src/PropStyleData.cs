@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The props' style asset.
+/// </summary>
+public class PropStyleData : ScriptableObject
+{
+}
