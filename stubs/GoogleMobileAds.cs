@@ -1,5 +1,5 @@
 // Stand-in for the AdMob plug-in, which can't be had here: a plain ad service where every load fills
-// and a shown ad plays to its end; after a show an ad is not loaded until it is loaded again.
+// and a shown ad plays to its end.
 using System;
 
 namespace GoogleMobileAds.Api;
@@ -16,7 +16,13 @@ public class LoadedAd
     bool loaded;
     public bool IsLoaded() => loaded;
     protected void Load() => loaded = true;
-    protected bool Play() => loaded && !(loaded = false);
+
+    protected bool Play()
+    {
+        bool shown = loaded;
+        loaded = false;
+        return shown;
+    }
 }
 
 public class InterstitialAd(string adUnitId) : LoadedAd
