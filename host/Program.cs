@@ -1,4 +1,4 @@
-// The start: plays the engine's part, building scene 0 in code and turning commands into play.
+// The start: plays the engine's part, turning commands into play.
 using System;
 using System.Linq;
 using TMPro;

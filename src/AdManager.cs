@@ -33,6 +33,7 @@ public class AdManager : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
         // Kept across scene loads so the loaded ads and the reward handler stay alive.
         DontDestroyOnLoad(gameObject);
@@ -120,6 +121,7 @@ public class AdManager : MonoBehaviour
                 print("not Loaded yet");
             }
 
+            interstitialAd.OnAdClosed -= Interstitial_onAdClosed;
             interstitialAd.OnAdClosed += Interstitial_onAdClosed;
 
             showCount = 0;

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine, which can't be had here: scene objects and components, the frame
-// loop, coroutines, PlayerPrefs and the few other members that src/ and host/ call.
+// Stand-in for the Unity engine, which can't be had here: the members that src/ and host/ call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -123,7 +122,7 @@ public class MonoBehaviour : Behaviour
     }
 }
 
-// The engine's frame loop, as Unity runs it. A scene load builds scene 0 anew through buildScene.
+// The frame loop. A scene load builds scene 0 anew through buildScene.
 public static class Engine
 {
     internal const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

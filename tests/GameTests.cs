@@ -27,9 +27,9 @@ public class GameTests
     {
         PlayerPrefs.SetInt("score", 7);
         PlayerPrefs.SetInt("level", 4);
-        Assert.Equal("score 7 | level 4 next 5 | stages 0/3 | showing menu, start button | pusher at 0", Run("escape"));
+        Assert.Equal("score 7 | level 4 next 5 | stages 0/3 | showing menu, start button | pusher at 0", Run("escape", "escape"));
         Assert.Equal(3, Boxes.Length);
-        Assert.Equal(2, Logged("Interstitial Loaded and Showed"));
+        Assert.Equal((3, 2, 1), (Logged("Interstitial Loaded and Showed"), Logged("interstitial is closed"), Logged("LOAD")));
     }
 
     [Fact]
