@@ -25,7 +25,7 @@ public class AdManager : MonoBehaviour
 
     private void Awake()
     {
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         if (Instance == null)
         {
             Instance = this;
